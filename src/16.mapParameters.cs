@@ -233,6 +233,7 @@ public class MapParameterControllerSprite : MapParameterController
     public override void Init()
     {
         valueSlider.value = valueSlider.minValue;
+        currentGoalValue = currentValue;
     }
 
     protected override void SelectRandomValue(MeshRenderer resultQuad)

@@ -31,6 +31,12 @@ public class CameraManager : MonoBehaviour
         GameEventManager.OnHyperspaceJump += OnJumpStart;
         GameEventManager.OnJumpEnd += OnJumpEnd;
     }
+
+    void OnDestroy()
+    {
+        GameEventManager.OnHyperspaceJump -= OnJumpStart;
+        GameEventManager.OnJumpEnd -= OnJumpEnd;
+    }
 	
 	// Update is called once per frame
 	void Update ()

@@ -44,6 +44,13 @@ public abstract class MapParameterController : MonoBehaviour
         autoUpdateTimer = Random.Range(4.0f, 4.6f);
     }
 
+    void OnDestroy()
+    {
+        GameEventManager.OnJumpReady -= OnJumpReady;
+        GameEventManager.OnHyperspaceJump -= OnHyperspaceJump;
+        GameEventManager.OnJumpEnd -= OnJumpEnd;
+    }
+
     // Update is called once per frame
     protected virtual void Update()
     {

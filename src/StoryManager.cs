@@ -56,6 +56,12 @@ public class StoryManager : MonoBehaviour
         waitingForPaulClip = true;
     }
 
+    void OnDestroy()
+    {
+        GameEventManager.OnJumpReady -= OnJumpReady;
+        GameEventManager.OnJumpEnd -= OnJumpEnd;
+    }
+
     // Update is called once per frame
     void Update ()
     {

@@ -31,6 +31,11 @@ public class UIManager : MonoBehaviour
         credits.localPosition = new Vector3(0.0f, 0.0f, 20.0f);
     }
 
+    void OnDestroy()
+    {
+        GameEventManager.OnJumpEnd -= OnJumpEnd;
+    }
+
     // Update is called once per frame
     void Update ()
     {

@@ -142,6 +142,17 @@ public class JobTests
         SolveByHand(scene, scene.sprite);
         Assert.Same(target, scene.map.playerQuad.material.GetTexture("_Pattern"));
         Assert.Equal("green", scene.sprite.validityLight.material.name);
+
+        // Init puts the slider back at 0, and the next target is drawn anew, not the last one kept.
+        var targets = new System.Collections.Generic.HashSet<Texture>();
+        for (int round = 0; round < 20; round++)
+        {
+            SolveByHand(scene, scene.sprite);
+            scene.sprite.Init();
+            scene.sprite.AssignRandomValue(scene.map.resultQuad);
+            targets.Add(scene.map.resultQuad.material.GetTexture("_Pattern"));
+        }
+        Assert.True(targets.Count > 1);
     }
 
     [Fact]
