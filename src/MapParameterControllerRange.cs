@@ -58,11 +58,11 @@ public class MapParameterControllerRange : MapParameterController
         {
             // Uses the same step arithmetic as OnValueChanged. The target then lands on a
             // reachable value, and the exact comparison in IsCorrect can succeed.
-            float a = (float)Random.Range(0, stepsAmount) / (stepsAmount - 1);
+            float randomValue = (float)Random.Range(0, stepsAmount) / (stepsAmount - 1);
 
-            a *= maxvalue - minValue;
-            a += minValue;
-            currentGoalValue = a;
+            randomValue *= maxvalue - minValue;
+            randomValue += minValue;
+            currentGoalValue = randomValue;
         }
         AssignValue(resultQuad, currentGoalValue);
     }
