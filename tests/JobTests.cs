@@ -1,5 +1,6 @@
-// One test a job of ../shared/JOBS.md, through the example's scenes, with the rules those jobs rest
-// on grouped beside them. The engine's state is static: the tests run one at a time.
+// One test for each thing the game and the TextMesh Pro example do, through the example's scenes,
+// with the rules they rest on grouped beside them. The engine's state is static: the tests run one
+// at a time.
 using System;
 using System.IO;
 using System.Linq;
